@@ -211,12 +211,11 @@ internal sealed class ElementHelper
             WebDriverWait wait = new WebDriverWait(driver, TimeSpan.FromSeconds(time));
             wait.Until(d =>
             {
-                // One try wraps the whole loop. A lookup failure on any locator ends this pass
-                // with false, so locators listed after it are only reached if every earlier one is
-                // found. Compare WaitForAnyDisplayed, which skips a missing locator.
-                try
+                foreach (OpenQA.Selenium.By ls in locators)
                 {
-                    foreach (OpenQA.Selenium.By ls in locators)
+                    // Each locator has its own try, so a missing element is skipped and the next
+                    // one in the list is still checked in the same pass.
+                    try
                     {
                         // A match needs the element to be displayed, not just present. The first
                         // displayed locator in list order wins.
@@ -226,12 +225,11 @@ internal sealed class ElementHelper
                             return true;
                         }
                     }
-                    return false;
+                    catch
+                    {
+                    }
                 }
-                catch
-                {
-                    return false;
-                }
+                return false;
             });
         }
         catch (Exception)
@@ -298,13 +296,13 @@ internal sealed class ElementHelper
                     // Only the inline style is read for display, so a stylesheet rule that hides
                     // the element is caught only through offsetParent. offsetParent is null when
                     // the element or an ancestor has display none. If the element is removed from
-                    // the page, FindElement throws and the check stays false, so removal does not
-                    // count as hidden.
+                    // the page, FindElement (or the script, for a stale element) throws, and the
+                    // catch counts the element as gone.
                     return (bool)driver.ExecuteScript("return arguments[0].style.display === 'none' || arguments[0].offsetParent === null;", element);
                 }
                 catch
                 {
-                    return false;
+                    return true;
                 }
             });
             return true;
