@@ -580,16 +580,23 @@ internal sealed class ElementHelper
         try
         {
             IWebElement element = driver.FindElement(by);
-            // The screenshot covers only what the browser currently renders in its window.
-            Bitmap screenshot = new Bitmap(new System.IO.MemoryStream(((ITakesScreenshot)driver).GetScreenshot().AsByteArray));
-            // The element's location and size are used directly as pixel coordinates in the
-            // screenshot.
-            System.Drawing.Rectangle croppedImage = new System.Drawing.Rectangle(element.Location.X, element.Location.Y, element.Size.Width, element.Size.Height);
-            // Clone throws if the rectangle reaches outside the screenshot bitmap. The catch turns
-            // that into false, and no file is written.
-            screenshot = screenshot.Clone(croppedImage, screenshot.PixelFormat);
-            screenshot.Save(file);
-            screenshot.Dispose();
+            // The screenshot covers only what the browser currently renders in its window, so the
+            // element is scrolled into the window first and its place in the window is read.
+            ((IJavaScriptExecutor)driver).ExecuteScript("arguments[0].scrollIntoView(true);", element);
+            System.Drawing.Point location = ((ILocatable)element).LocationOnScreenOnceScrolledIntoView;
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream(((ITakesScreenshot)driver).GetScreenshot().AsByteArray))
+            using (Bitmap screenshot = new Bitmap(stream))
+            {
+                // The element's place in the window and its size are used as pixel coordinates in
+                // the screenshot.
+                System.Drawing.Rectangle croppedImage = new System.Drawing.Rectangle(location.X, location.Y, element.Size.Width, element.Size.Height);
+                // Clone throws if the rectangle reaches outside the screenshot bitmap. The catch turns
+                // that into false, and no file is written.
+                using (Bitmap cropped = screenshot.Clone(croppedImage, screenshot.PixelFormat))
+                {
+                    cropped.Save(file);
+                }
+            }
             return true;
         }
         catch (Exception)

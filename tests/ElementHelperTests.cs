@@ -157,7 +157,7 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
     public void SavesAScreenshotOfOneElement()
     {
         chrome.Open("<body style=margin:0><div style=height:10px></div><div id=box style='margin-left:20px;width:40px;height:30px;background:red'></div>"
-            + "<div id=far style='position:absolute;top:5000px;width:10px;height:10px'></div>");
+            + "<div id=far style='position:absolute;top:5000px;width:10px;height:10px;background:blue'></div>");
         string file = Path.Combine(chrome.Folder, "box.png");
         Assert.True(ElementHelper.SaveElementScreenshot(driver, By.Id("box"), file, 0));
         using (Bitmap picture = new Bitmap(file))
@@ -168,8 +168,17 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
             Assert.Equal(Color.Red.ToArgb(), picture.GetPixel(39, 29).ToArgb());
         }
         string farFile = Path.Combine(chrome.Folder, "far.png");
-        Assert.False(ElementHelper.SaveElementScreenshot(driver, By.Id("far"), farFile, 0));
-        Assert.False(File.Exists(farFile));
+        Assert.True(ElementHelper.SaveElementScreenshot(driver, By.Id("far"), farFile, 0));
+        using (Bitmap picture = new Bitmap(farFile))
+        {
+            Assert.Equal(new Size(10, 10), picture.Size);
+            Assert.Equal(Color.Blue.ToArgb(), picture.GetPixel(9, 9).ToArgb());
+        }
+        Assert.True(ElementHelper.SaveElementScreenshot(driver, By.Id("box"), file, 0));
+        using (Bitmap picture = new Bitmap(file))
+        {
+            Assert.Equal(Color.Red.ToArgb(), picture.GetPixel(0, 0).ToArgb());
+        }
     }
 
     [Fact]
