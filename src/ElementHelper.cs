@@ -112,7 +112,7 @@ internal sealed class ElementHelper
     /// <param name="driver">浏览器驱动</param>
     /// <param name="currentBy">元素查找方式</param>
     /// <param name="time">等待时间</param>
-    public static bool WaitForHidden(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time)
+    public static bool WaitForDisplayedAndEnabled(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time)
     {
         try
         {
@@ -122,8 +122,7 @@ internal sealed class ElementHelper
                 try
                 {
                     IWebElement element = d.FindElement(currentBy);
-                    // The wait only succeeds once the element is both displayed and enabled, not
-                    // when it is hidden.
+                    // The wait only succeeds once the element is both displayed and enabled.
                     return element.Displayed && element.Enabled;
                 }
                 catch
@@ -142,7 +141,7 @@ internal sealed class ElementHelper
     /// <param name="driver">浏览器驱动</param>
     /// <param name="currentBy">元素查找方式</param>
     /// <param name="time">等待时间</param>
-    public static bool WaitForNotPresent(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time)
+    public static bool WaitForNonEmptyValue(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time)
     {
         try
         {
@@ -283,7 +282,7 @@ internal sealed class ElementHelper
     /// <param name="driver">浏览器驱动</param>
     /// <param name="currentBy">元素查找方式</param>
     /// <param name="time">等待时间</param>
-    public static bool WaitForScriptTrue(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time)
+    public static bool WaitForInvisible(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time)
     {
         try
         {
@@ -411,11 +410,11 @@ internal sealed class ElementHelper
     /// <param name="driver">浏览器驱动</param>
     /// <param name="currentBy">元素查找方式</param>
     /// <param name="time">查找时间</param>
-    public static bool IsReadyWithin(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time)
+    public static bool WaitThenClick(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time)
     {
         // The element is looked up again for the click. If the page re-renders between the wait
         // and the click, the click fails and false is returned.
-        return WaitForHidden(driver, currentBy, time) && TryClickBy(driver, currentBy);
+        return WaitForDisplayedAndEnabled(driver, currentBy, time) && TryClickBy(driver, currentBy);
     }
 
     /// <summary>

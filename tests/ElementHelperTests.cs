@@ -45,13 +45,13 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
             ["WaitForPresence"] = time => ElementHelper.WaitForPresence(driver, By.Id("added"), time),
             ["WaitForDisplayed"] = time => ElementHelper.WaitForDisplayed(driver, By.Id("shown"), time),
             ["WaitForEnabled"] = time => ElementHelper.WaitForEnabled(driver, By.Id("enabled"), time),
-            ["WaitForHidden on a hidden element"] = time => ElementHelper.WaitForHidden(driver, By.Id("shown"), time),
-            ["WaitForHidden on a disabled element"] = time => ElementHelper.WaitForHidden(driver, By.Id("enabled"), time),
-            ["WaitForNotPresent"] = time => ElementHelper.WaitForNotPresent(driver, By.Id("enabled"), time),
+            ["WaitForDisplayedAndEnabled on a hidden element"] = time => ElementHelper.WaitForDisplayedAndEnabled(driver, By.Id("shown"), time),
+            ["WaitForDisplayedAndEnabled on a disabled element"] = time => ElementHelper.WaitForDisplayedAndEnabled(driver, By.Id("enabled"), time),
+            ["WaitForNonEmptyValue"] = time => ElementHelper.WaitForNonEmptyValue(driver, By.Id("enabled"), time),
             // Only sec sets the wait: the 60 s time must not keep the first call waiting.
             ["WaitForPresenceWithin"] = sec => ElementHelper.WaitForPresenceWithin(driver, By.Id("added"), 60, sec),
-            ["WaitForScriptTrue on a hidden element"] = time => ElementHelper.WaitForScriptTrue(driver, By.Id("hide"), time),
-            ["WaitForScriptTrue on a removed element"] = time => ElementHelper.WaitForScriptTrue(driver, By.Id("remove"), time),
+            ["WaitForInvisible on a hidden element"] = time => ElementHelper.WaitForInvisible(driver, By.Id("hide"), time),
+            ["WaitForInvisible on a removed element"] = time => ElementHelper.WaitForInvisible(driver, By.Id("remove"), time),
         };
         foreach (KeyValuePair<string, Func<int, bool>> wait in waits)
         {
@@ -59,7 +59,7 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
             Assert.False(wait.Value(0), wait.Key + " before the change");
             Assert.True(wait.Value(5), wait.Key + " after the change");
         }
-        Assert.False(ElementHelper.WaitForScriptTrue(driver, By.Id("stay"), 1));
+        Assert.False(ElementHelper.WaitForInvisible(driver, By.Id("stay"), 1));
     }
 
     [Fact]
@@ -107,7 +107,7 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
     {
         chrome.Open("<input id=hidden style=display:none>" + Later("<button id=go onclick=\"this.textContent = 'clicked'\">Go</button>"
             + "<input id=typed><input id=appended value=x><input id=replaced value=old><input id=cleared value=old>"));
-        Assert.True(ElementHelper.IsReadyWithin(driver, By.Id("go"), 5));
+        Assert.True(ElementHelper.WaitThenClick(driver, By.Id("go"), 5));
         Assert.Equal("clicked", driver.FindElement(By.Id("go")).Text);
         Assert.True(ElementHelper.WaitThenSendKeys(driver, By.Id("typed"), 0, "ab"));
         Assert.True(ElementHelper.WaitDisplayedThenSendKeys(driver, By.Id("appended"), 0, "yz"));
@@ -115,7 +115,7 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
         Assert.True(ElementHelper.WaitPresentThenClearAndSendKeys(driver, By.Id("cleared"), 0, "new"));
         Assert.Equal(new[] { "ab", "xyz", "new", "new" }, new[] { Value("typed"), Value("appended"), Value("replaced"), Value("cleared") });
 
-        Assert.False(ElementHelper.IsReadyWithin(driver, By.Id("nope"), 0));
+        Assert.False(ElementHelper.WaitThenClick(driver, By.Id("nope"), 0));
         Assert.False(ElementHelper.WaitThenSendKeys(driver, By.Id("nope"), 0, "a"));
         Assert.False(ElementHelper.WaitDisplayedThenSendKeys(driver, By.Id("hidden"), 0, "a"));
         Assert.False(ElementHelper.WaitDisplayedThenClearAndSendKeys(driver, By.Id("hidden"), 0, "a"));
