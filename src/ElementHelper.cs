@@ -498,7 +498,7 @@ internal sealed class ElementHelper
     /// </summary>
     /// <param name="driver">浏览器驱动</param>
     /// <param name="script">执行方法</param>
-    public static bool ExecuteScript2(ChromeDriver driver, String script)
+    public static bool TryExecuteScript(ChromeDriver driver, String script)
     {
         try
         {

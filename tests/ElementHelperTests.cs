@@ -132,9 +132,9 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
         Assert.Equal("new", driver.FindElement(By.Id("text")).Text);
         Assert.False(ElementHelper.WaitThenExecuteScript(driver, By.Id("text"), 0, "throw new Error('x');"));
         Assert.False(ElementHelper.WaitThenExecuteScript(driver, By.Id("nope"), 0, "document.title = 'x';"));
-        Assert.True(ElementHelper.ExecuteScript2(driver, "document.title = 'set';"));
+        Assert.True(ElementHelper.TryExecuteScript(driver, "document.title = 'set';"));
         Assert.Equal("set", driver.Title);
-        Assert.False(ElementHelper.ExecuteScript2(driver, "throw new Error('x');"));
+        Assert.False(ElementHelper.TryExecuteScript(driver, "throw new Error('x');"));
     }
 
     [Fact]
