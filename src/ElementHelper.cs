@@ -210,7 +210,7 @@ internal sealed class ElementHelper
             WebDriverWait wait = new WebDriverWait(driver, TimeSpan.FromSeconds(time));
             wait.Until(d =>
             {
-                foreach (OpenQA.Selenium.By ls in locators)
+                foreach (OpenQA.Selenium.By locator in locators)
                 {
                     // Each locator has its own try, so a missing element is skipped and the next
                     // one in the list is still checked in the same pass.
@@ -218,9 +218,9 @@ internal sealed class ElementHelper
                     {
                         // A match needs the element to be displayed, not just present. The first
                         // displayed locator in list order wins.
-                        if (d.FindElement(ls).Displayed)
+                        if (d.FindElement(locator).Displayed)
                         {
-                            by = ls;
+                            by = locator;
                             return true;
                         }
                     }
@@ -247,15 +247,15 @@ internal sealed class ElementHelper
             WebDriverWait wait = new WebDriverWait(driver, TimeSpan.FromSeconds(time));
             wait.Until(d =>
             {
-                foreach (OpenQA.Selenium.By ls in locators)
+                foreach (OpenQA.Selenium.By locator in locators)
                 {
                     // Each locator has its own try, so a missing element is skipped and the next
                     // one in the list is still checked in the same pass.
                     try
                     {
-                        if (driver.FindElement(ls).Displayed)
+                        if (driver.FindElement(locator).Displayed)
                         {
-                            by = ls;
+                            by = locator;
                             return true;
                         }
                     }
@@ -474,8 +474,8 @@ internal sealed class ElementHelper
     /// <param name="driver">浏览器驱动</param>
     /// <param name="currentBy">元素查找方式</param>
     /// <param name="time">查找时间</param>
-    /// <param name="value">执行方法</param>
-    public static bool WaitThenExecuteScript(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time, String value)
+    /// <param name="script">执行方法</param>
+    public static bool WaitThenExecuteScript(ChromeDriver driver, OpenQA.Selenium.By currentBy, int time, String script)
     {
         if (WaitForPresence(driver, currentBy, time))
         {
@@ -483,7 +483,7 @@ internal sealed class ElementHelper
             {
                 IWebElement element = driver.FindElement(currentBy);
                 // The found element is passed as arguments[0], so the script reaches it that way.
-                driver.ExecuteScript(value, element);
+                driver.ExecuteScript(script, element);
                 return true;
             }
             catch (Exception)
@@ -535,12 +535,12 @@ internal sealed class ElementHelper
     /// </summary>
     /// <param name="driver">浏览器驱动</param>
     /// <param name="by">元素查找方式</param>
-    /// <param name="value">属性名称</param>
-    public static String GetAttributeValue(ChromeDriver driver, OpenQA.Selenium.By by, string value)
+    /// <param name="name">属性名称</param>
+    public static String GetAttributeValue(ChromeDriver driver, OpenQA.Selenium.By by, string name)
     {
         try
         {
-            return driver.FindElement(by).GetAttribute(value);
+            return driver.FindElement(by).GetAttribute(name);
         }
         catch (Exception)
         {
@@ -588,10 +588,10 @@ internal sealed class ElementHelper
             {
                 // The element's place in the window and its size are used as pixel coordinates in
                 // the screenshot.
-                System.Drawing.Rectangle croppedImage = new System.Drawing.Rectangle(location.X, location.Y, element.Size.Width, element.Size.Height);
+                System.Drawing.Rectangle cropArea = new System.Drawing.Rectangle(location.X, location.Y, element.Size.Width, element.Size.Height);
                 // Clone throws if the rectangle reaches outside the screenshot bitmap. The catch turns
                 // that into false, and no file is written.
-                using (Bitmap cropped = screenshot.Clone(croppedImage, screenshot.PixelFormat))
+                using (Bitmap cropped = screenshot.Clone(cropArea, screenshot.PixelFormat))
                 {
                     cropped.Save(file);
                 }
