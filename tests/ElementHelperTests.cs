@@ -157,7 +157,8 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
     public void SavesAScreenshotOfOneElement()
     {
         chrome.Open("<body style=margin:0><div style=height:10px></div><div id=box style='margin-left:20px;width:40px;height:30px;background:red'></div>"
-            + "<div id=far style='position:absolute;top:5000px;width:10px;height:10px;background:blue'></div>");
+            + "<div id=far style='position:absolute;top:5000px;width:10px;height:10px;background:blue'></div>"
+            + "<div id=tall style='position:absolute;top:6000px;width:10px;height:3000px'></div>");
         string file = Path.Combine(chrome.Folder, "box.png");
         Assert.True(ElementHelper.SaveElementScreenshot(driver, By.Id("box"), file, 0));
         using (Bitmap picture = new Bitmap(file))
@@ -179,6 +180,10 @@ public class ElementHelperTests : IClassFixture<ChromeFixture>
         {
             Assert.Equal(Color.Red.ToArgb(), picture.GetPixel(0, 0).ToArgb());
         }
+        // Taller than the window, so the crop reaches outside the screenshot.
+        string tallFile = Path.Combine(chrome.Folder, "tall.png");
+        Assert.False(ElementHelper.SaveElementScreenshot(driver, By.Id("tall"), tallFile, 0));
+        Assert.False(File.Exists(tallFile));
     }
 
     [Fact]
